@@ -102,6 +102,7 @@ public class PauseMenu : MonoBehaviour
         // before leaving.
         Time.timeScale = 1f;
         AudioListener.pause = false;
+        GameIsPaused = false;
         SceneManager.LoadScene("Menu"); 
     }
 
