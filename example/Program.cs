@@ -57,7 +57,7 @@ public static class Program
     static T Get<T>(string name) where T : Component
     {
         var found = GameObject.Find(name)?.GetComponent<T>();
-        if (!found) Console.WriteLine($"No {typeof(T).Name} named {name} on screen.");
+        if (!found) Console.WriteLine($"No {name} on screen.");
         return found;
     }
 
@@ -75,7 +75,7 @@ public static class Program
                 Toggle t => t.isOn ? "on" : "off",
                 TMP_Dropdown d => d.options.Count > 0 ? $"{d.options[d.value]} of {string.Join(", ", d.options)}" : "(empty)",
                 Button => "[button]",
-                Camera cam => $"camera on, field of view {cam.fieldOfView}",
+                Camera cam => $"camera on, fov {cam.fieldOfView}",
                 CanvasGroup g => $"alpha {g.alpha:0.00}",
                 SC_FPSController p => $"at {p.transform.position}, looking {p.playerCamera.transform.forward}{(p.isHiding ? ", hiding" : "")}",
                 EnemyAI e => $"at {e.transform.position}{(e.IsCurrentlyChasing() ? ", chasing" : "")}",

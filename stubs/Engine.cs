@@ -26,7 +26,7 @@ public class Object
                 x.comps.Append<Object>(x).ToList().ForEach(d => d.dead = true);
     }
 
-    public static void DontDestroyOnLoad(Object o) => ((o as Component)?.gameObject ?? (GameObject)o).kept = true;
+    public static void DontDestroyOnLoad(Object o) => ((GameObject)o).kept = true;
     public static T FindObjectOfType<T>() => FindObjectsOfType<T>().FirstOrDefault();
     public static T[] FindObjectsOfType<T>() => Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.comps).OfType<T>().ToArray();
 }

@@ -7,7 +7,7 @@ namespace UnityEngine;
 public struct Vector3
 {
     public float x, y, z;
-    public static readonly Vector3 zero = default, one = new(1, 1, 1), up = new(0, 1, 0), forward = new(0, 0, 1), right = new(1, 0, 0);
+    public static readonly Vector3 zero = default, up = new(0, 1, 0), forward = new(0, 0, 1), right = new(1, 0, 0);
 
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
     internal Vector3(N.Vector3 v) : this(v.X, v.Y, v.Z) { }

@@ -15,7 +15,7 @@ public struct LayerMask
 
 public class Collider : Behaviour
 {
-    public Vector3 center, size = Vector3.one;
+    public Vector3 center, size = new(1, 1, 1);
     internal N.Vector3 min => (transform.position + center - size / 2).n;
     internal N.Vector3 max => (transform.position + center + size / 2).n;
 }

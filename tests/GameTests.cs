@@ -8,7 +8,6 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the program as Main does, with its own settings folder, and types commands.
 public class GameTests
 {
     const string NewGame = "click Start;click Play;wait 0.1;", TurnRight = "axis Mouse X 45;axis Mouse X 0;";
@@ -19,7 +18,7 @@ public class GameTests
         Launch("Menu");
     }
 
-    // As a new run of the program, with the settings saved before.
+    // A run of the program as Main starts it, with the settings saved before; tests type commands.
     static void Launch(string scene)
     {
         Host.Reset();
@@ -218,7 +217,7 @@ public class GameTests
         Play("press Escape;press Escape");
         Assert.False(Shown("PausePanel"));
         Play("press Escape;click MainMenu;wait 0.1");
-        Assert.True(Shown("StartPanel") && Time.timeScale == 1 && !AudioListener.pause);
+        Assert.True(Shown("StartPanel") && Time.timeScale == 1 && !AudioListener.pause && DifficultyManager.Instance.selectedStats == Stats(0));
         Play(NewGame + "press Escape");
         Assert.True(Shown("PausePanel"));
     }
