@@ -171,7 +171,7 @@ public class GameTests
         Play("click Start;choose Difficulty Normal;click Play;wait 0.1");
         Enemy.transform.position = new Vector3(0, 0, z);
         Assert.Contains(z > 0 ? "ENEMY LIHAT KAMU MASUK LOKER!" : "Enemy kehilangan jejak, mulai mencari...", Play("wait 0.1;press E;wait 4"));
-        Assert.Equal(z > 0, Shown("GameOverPanel"));
+        Assert.Equal(z > 0, Shown("GameOverPanel") && Enemy.transform.position.z < 4);
     }
 
     [Fact]
